@@ -42,13 +42,13 @@ namespace KEdMetinBD.Tests
         }
 
         [Fact]
-        public void SesionCaidaEnLoginDevuelveCeroConElError()
+        public void SesionCaidaEnLoginDevuelveUnoConElError()
         {
             object salida;
             string error;
             Reiniciar();
 
-            Assert.Equal(0, kedmetin.ProgramLogin(new object[] { "ana" }, out salida, out error));
+            Assert.Equal(1, kedmetin.ProgramLogin(new object[] { "ana" }, out salida, out error));
             Assert.False(string.IsNullOrEmpty(error));
         }
 
