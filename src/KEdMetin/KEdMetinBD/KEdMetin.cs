@@ -36,8 +36,7 @@ namespace KEdMetinBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            ServiceWrapper<IKEdMetinWCF> com2 = new ServiceWrapper<IKEdMetinWCF>(valueA,valueB);
-            com = com2.Channel;
+            com = new ServiceWrapper<IKEdMetinWCF>(valueA, valueB).Channel;
 
         }
 
@@ -444,8 +443,7 @@ namespace KEdMetinBD
             try
             {
                 object[] n_pDataIN = (object[])pDataIN;
-                int retorno = com.GenerarRMT(n_pDataIN);
-                return retorno;
+                return com.GenerarRMT(n_pDataIN);
             }
             catch (FaultException ex)
             {
