@@ -3,15 +3,15 @@ using System.ServiceModel;
 
 namespace KactusDiscovery
 {
-    // Canal de sesion hacia el servidor de aplicaciones: valueA es el servidor y valueB el puerto.
+    // Canal de sesion hacia el servidor de aplicaciones.
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(String valueA, String valueB)
+        public ServiceWrapper(String servidor, String puerto)
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-            EndpointAddress direccion = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/KEdMetinWCF");
+            EndpointAddress direccion = new EndpointAddress("net.tcp://" + servidor + ":" + puerto + "/KEdMetinWCF");
             ChannelFactory<T> fabrica = new ChannelFactory<T>(binding, direccion);
             Channel = fabrica.CreateChannel();
         }
