@@ -5,7 +5,7 @@ using Xunit;
 
 namespace KEdMetinBD.Tests
 {
-    // Las reglas en que descansan los trabajos: reingreso, errores y conversiones de DBNull y null.
+    // Reingreso tras caer la sesion, errores y conversiones de DBNull y null.
     public class ReglasTests : ConServidor
     {
         [Fact]

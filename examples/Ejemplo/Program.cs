@@ -1,4 +1,4 @@
-// Hace la parte del cliente Kactus: crea un KEdMetin, ingresa y llama una vez cada trabajo.
+// Hace la parte del cliente Kactus: crea un KEdMetin, ingresa y hace una vez cada llamada.
 // Uso: Ejemplo.exe servidor puerto usuario [mas datos]
 using System;
 using System.Runtime.InteropServices;

@@ -5,8 +5,8 @@ using Xunit;
 
 namespace KEdMetinBD.Tests
 {
-    // Un caso por trabajo de ../shared/JOBS.md, por el camino de un cliente Kactus.
-    public class TrabajosTests : ConServidor
+    // Un caso por llamada de KEdMetin, por el camino de un cliente Kactus.
+    public class LlamadasTests : ConServidor
     {
         private object Guardar(string proveedor, object delta)
         {
@@ -16,7 +16,7 @@ namespace KEdMetinBD.Tests
         }
 
         [Fact]
-        public void Job01_SetAppserverAbreUnaSesionPropia()
+        public void SetAppserverAbreUnaSesionPropia()
         {
             KEdMetin otro = Conectar();
 
@@ -25,7 +25,7 @@ namespace KEdMetinBD.Tests
         }
 
         [Fact]
-        public void Job02_ProgramLoginDevuelveCodigoDatosYError()
+        public void ProgramLoginDevuelveCodigoDatosYError()
         {
             object salida;
             string error;
@@ -38,22 +38,22 @@ namespace KEdMetinBD.Tests
         }
 
         [Fact]
-        public void Job03_GetProviderNamesListaLosProveedores()
+        public void GetProviderNamesListaLosProveedores()
         {
-            Guardar("PROV03", "x");
+            Guardar("NOMBRES", "x");
 
-            Assert.Contains("PROV03", ((string)kedmetin.AS_GetProviderNames()).Split(','));
+            Assert.Contains("NOMBRES", ((string)kedmetin.AS_GetProviderNames()).Split(','));
         }
 
         [Fact]
-        public void Job04_GetRecordsLeeLoGuardado()
+        public void GetRecordsLeeLoGuardado()
         {
-            Guardar("PROV04", "registros");
+            Guardar("REGISTROS", "registros");
             int recibidos;
             object parametros = new object[] { "a", "b" };
             object owner = null;
 
-            object datos = kedmetin.AS_GetRecords("PROV04", -1, out recibidos, 0, "SELECT", ref parametros, ref owner);
+            object datos = kedmetin.AS_GetRecords("REGISTROS", -1, out recibidos, 0, "SELECT", ref parametros, ref owner);
 
             Assert.Equal("registros", datos);
             Assert.Equal(1, recibidos);
@@ -62,59 +62,59 @@ namespace KEdMetinBD.Tests
         }
 
         [Fact]
-        public void Job05_ApplyUpdatesDevuelveErroresYOwnerData()
+        public void ApplyUpdatesDevuelveErroresYOwnerData()
         {
             int errores = -1;
             object owner = null;
 
-            object retorno = kedmetin.AS_ApplyUpdates("PROV05", "delta", 0, out errores, ref owner);
+            object retorno = kedmetin.AS_ApplyUpdates("CAMBIOS", "delta", 0, out errores, ref owner);
 
             Assert.Equal(DBNull.Value, retorno);
             Assert.Equal(0, errores);
-            Assert.Equal("PROV05", owner);
+            Assert.Equal("CAMBIOS", owner);
         }
 
         [Fact]
-        public void Job06_GetParamsDevuelveOwnerData()
+        public void GetParamsDevuelveOwnerData()
         {
-            Guardar("PROV06", "x");
+            Guardar("PARAMETROS", "x");
             object owner = null;
 
-            Assert.Equal(1, kedmetin.AS_GetParams("PROV06", ref owner));
+            Assert.Equal(1, kedmetin.AS_GetParams("PARAMETROS", ref owner));
             Assert.Equal("ana", owner);
         }
 
         [Fact]
-        public void Job07_RowRequest()
+        public void RowRequestDevuelveLaFilaYOwnerData()
         {
             object owner = null;
 
-            Assert.Equal("fila", kedmetin.AS_RowRequest("PROV07", "fila", 3, ref owner));
+            Assert.Equal("fila", kedmetin.AS_RowRequest("FILAS", "fila", 3, ref owner));
             Assert.Equal(3, owner);
         }
 
         [Fact]
-        public void Job08_DataRequest()
+        public void DataRequestMandaElArreglo()
         {
-            Assert.Equal("PROV08:a,b", kedmetin.AS_DataRequest("PROV08", new object[] { "a", "b" }));
+            Assert.Equal("DATOS:a,b", kedmetin.AS_DataRequest("DATOS", new object[] { "a", "b" }));
         }
 
         [Fact]
-        public void Job09_ExecuteDevuelveParamsYOwnerData()
+        public void ExecuteDevuelveParamsYOwnerData()
         {
-            Guardar("PROV09", "viejo");
+            Guardar("COMANDO", "viejo");
             object parametros = "";
             object owner = null;
 
-            kedmetin.AS_Execute("PROV09", "BORRAR", ref parametros, ref owner);
+            kedmetin.AS_Execute("COMANDO", "BORRAR", ref parametros, ref owner);
 
             Assert.Equal("viejo", parametros);
             Assert.Equal("BORRAR", owner);
-            Assert.DoesNotContain("PROV09", ((string)kedmetin.AS_GetProviderNames()).Split(','));
+            Assert.DoesNotContain("COMANDO", ((string)kedmetin.AS_GetProviderNames()).Split(','));
         }
 
         [Fact]
-        public void Job10_Generic()
+        public void GenericDevuelveCodigoYSalida()
         {
             object salida;
 
@@ -123,25 +123,25 @@ namespace KEdMetinBD.Tests
         }
 
         [Fact]
-        public void Job11_BuscarFechaServidor()
+        public void BuscarFechaServidorDevuelveLaFecha()
         {
             Assert.InRange(kedmetin.BuscarFechaServidor(), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
         }
 
         [Fact]
-        public void Job12_ActualizarSalidasRegistraElPrograma()
+        public void ActualizarSalidasRegistraElPrograma()
         {
-            kedmetin.ActualizarSalidas("PRG12");
+            kedmetin.ActualizarSalidas("PROGRAMA");
             object salida;
             string error;
 
             kedmetin.EjecutarSQL(new object[] { "SALIDAS" }, out salida, out error);
 
-            Assert.Contains("PRG12", ((string)((object[])salida)[0]).Split(','));
+            Assert.Contains("PROGRAMA", ((string)((object[])salida)[0]).Split(','));
         }
 
         [Fact]
-        public void Job13_BuscarPathProgramaArreglo()
+        public void BuscarPathProgramaArregloDevuelveLasRutas()
         {
             object salida;
 
@@ -151,13 +151,13 @@ namespace KEdMetinBD.Tests
         }
 
         [Fact]
-        public void Job14_GenerarRMT()
+        public void GenerarRMTDevuelveElCodigo()
         {
             Assert.Equal(3, kedmetin.GenerarRMT(new object[] { "a", "b", "c" }));
         }
 
         [Fact]
-        public void Job15_AsignaEmpresaRigeLasRutas()
+        public void AsignaEmpresaRigeLasRutas()
         {
             object salida;
 
@@ -168,31 +168,31 @@ namespace KEdMetinBD.Tests
         }
 
         [Fact]
-        public void Job16_EjecutarSQL()
+        public void EjecutarSQLDevuelveCodigoDatosYError()
         {
-            Guardar("TABLA16", "fila");
+            Guardar("TABLA", "fila");
             object salida;
             string error;
 
-            Assert.Equal(0, kedmetin.EjecutarSQL(new object[] { "TABLA16" }, out salida, out error));
+            Assert.Equal(0, kedmetin.EjecutarSQL(new object[] { "TABLA" }, out salida, out error));
             Assert.Equal(new object[] { "fila" }, (object[])salida);
             Assert.Equal("", error);
         }
 
         [Fact]
-        public void Job17_TrasCaerLaSesionReingresaYRepiteLaLlamada()
+        public void TrasCaerLaSesionReingresaYRepiteLaLlamada()
         {
-            Guardar("PROV17", "guardado");
+            Guardar("REINGRESO", "guardado");
             Reiniciar();
             int recibidos;
             object parametros = "";
             object owner = null;
 
-            Assert.Equal("guardado", kedmetin.AS_GetRecords("PROV17", -1, out recibidos, 0, "", ref parametros, ref owner));
+            Assert.Equal("guardado", kedmetin.AS_GetRecords("REINGRESO", -1, out recibidos, 0, "", ref parametros, ref owner));
         }
 
         [Fact]
-        public void Job18_UnFaultLlegaComoCOMException()
+        public void UnFaultLlegaComoCOMException()
         {
             COMException error = Assert.Throws<COMException>(() => Conectar().GenerarRMT(new object[] { "a" }));
 
@@ -200,7 +200,7 @@ namespace KEdMetinBD.Tests
         }
 
         [Fact]
-        public void Job19_DisposeCierraElCanal()
+        public void DisposeCierraElCanal()
         {
             kedmetin.Dispose();
 
